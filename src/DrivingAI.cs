@@ -127,7 +127,7 @@ public class DrivingAI : MonoBehaviour
         car_controller.gasInput = gasInput;
         car_controller.brakeInput = brakeInput;
         car_controller.handbrakeInput = 0;
-        car_controller.steerInput = steerInput + avoidanceSteer;
+        car_controller.steerInput = steerInput;
     }
 
     void Sensors()

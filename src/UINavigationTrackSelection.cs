@@ -66,21 +66,9 @@ public class UINavigationTrackSelection : UINavigationElement
 
             if (Time.realtimeSinceStartup >= lastNav + COOLDOWNNAV)
             {
-                // A positive vertical axis raises the index. Past either end of the list, focus
-                // leaves the list.
+                // A positive vertical axis lowers the index, toward the top of the list. Past
+                // either end of the list, focus leaves the list.
                 if ((Input.GetAxis("Vertical") > 0 || Input.GetAxis("Vertical2") > 0) && up != null)
-                {
-                    if (this.gameObject.activeInHierarchy && currentTrack < btnsTrack.Length - 1)
-                    {
-                        SelectTrackElement(currentTrack + 1);
-                    }
-                    else
-                    {
-                        selected = false;
-                        down.Select(Direction.Up);
-                    }
-                }
-                else if ((Input.GetAxis("Vertical") < 0 || Input.GetAxis("Vertical2") < 0) && down != null)
                 {
                     if (this.gameObject.activeInHierarchy && currentTrack > 0)
                     {
@@ -90,6 +78,18 @@ public class UINavigationTrackSelection : UINavigationElement
                     {
                         selected = false;
                         up.Select(Direction.Down);
+                    }
+                }
+                else if ((Input.GetAxis("Vertical") < 0 || Input.GetAxis("Vertical2") < 0) && down != null)
+                {
+                    if (this.gameObject.activeInHierarchy && currentTrack < btnsTrack.Length - 1)
+                    {
+                        SelectTrackElement(currentTrack + 1);
+                    }
+                    else
+                    {
+                        selected = false;
+                        down.Select(Direction.Up);
                     }
                 }
                 else if ((Input.GetAxis("Horizontal") > 0 || Input.GetAxis("Horizontal2") > 0) && right != null)

@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public class GameSettings : MonoBehaviour {
+    public static int vehicleLayer = 8;
+}
