@@ -9,10 +9,10 @@ public class RCC_CarControllerSimple : MonoBehaviour
     // km/h along the car's heading, negative backwards.
     public float speed;
     public float gasInput, brakeInput, handbrakeInput, steerInput;
-    // km/h gained per second at full gas, and lost per second at full brake.
-    public float acceleration = 25, braking = 60;
+    // km/h gained per second at full gas, lost per second at full brake, and lost rolling free.
+    public float acceleration = 25, braking = 60, rolling = 5;
     // Degrees turned per second at full lock, reached from 20 km/h.
-    public float steerRate = 45;
+    public float steerRate = 90;
     bool wrecked;
     Rigidbody rigid;
 
@@ -48,6 +48,8 @@ public class RCC_CarControllerSimple : MonoBehaviour
                 s = Mathf.Max(-maxspeed / 4, s - acceleration * brakeInput * dt);
             if (gasInput > 0)
                 s = Mathf.Min(maxspeed, s + acceleration * gasInput * dt);
+            if (gasInput <= 0 && brakeInput <= 0)
+                s = Mathf.MoveTowards(s, 0, rolling * dt);
             if (handbrakeInput > 0)
                 s = Mathf.MoveTowards(s, 0, braking * handbrakeInput * dt);
         }
