@@ -80,7 +80,7 @@ public class FreeDriveScene
     public static FreeDriveCoin Coin(Vector3 position)
     {
         var coin = Box("Coin", position, new Vector3(2, 2, 2), true).gameObject.AddComponent<FreeDriveCoin>();
-        coin.effect = Host.Prefab(new GameObject("CoinEffect"));
+        coin.effect = Host.Prefab(new GameObject("CoinEffect", typeof(ParticleSystem)));
         coin.effectDestroyAfter = 1;
         return coin;
     }
