@@ -44,7 +44,6 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Collider collider;
-        public Vector3 point;
         public float distance;
     }
 
@@ -59,7 +58,7 @@ namespace UnityEngine
                 if ((layerMask & 1 << c.gameObject.layer) == 0) continue;
                 float d = RayEntry(origin, direction, c.min, c.max);
                 if (d > 0 && d <= maxDistance && (hitInfo.collider == null || d < hitInfo.distance))
-                    hitInfo = new RaycastHit { collider = c, distance = d, point = origin + direction * d };
+                    hitInfo = new RaycastHit { collider = c, distance = d };
             }
             return hitInfo.collider != null;
         }

@@ -130,7 +130,7 @@ public class TouchAndConsentTests
     }
 
     [Fact]
-    public void GdprSetsOptOutAndAsksTheAdServiceWhetherInEea()
+    public async Task GdprSetsOptOutAndAsksTheAdServiceWhetherInEea()
     {
         PlayerPrefs.DeleteAll();
         PlayerPrefs.SetInt("GDPR_EEA", 1);
@@ -160,7 +160,7 @@ public class TouchAndConsentTests
             FreeDriveScene.Make("GDPR", Vector3.zero, typeof(GDPR)).SetActive(true);
             for (int i = 0; i < 500 && !PlayerPrefs.HasKey("GDPR_EEA"); i++) { Host.Frame(); Thread.Sleep(10); }
             Assert.True(GDPR.InEEA);
-            Assert.Contains("adservice.google.com/getconfig/pubvendors", answer.Result);
+            Assert.Contains("adservice.google.com/getconfig/pubvendors", await answer);
 
             server.Stop();
             string logged = null;
