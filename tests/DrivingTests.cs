@@ -6,7 +6,8 @@ using Xunit;
 
 public class DrivingTests
 {
-    static T On<T>(T c) where T : Component
+    // Activates an object built inactive, as a loaded scene does.
+    internal static T On<T>(T c) where T : Component
     {
         c.gameObject.SetActive(true);
         return c;

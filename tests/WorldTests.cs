@@ -4,12 +4,6 @@ using Xunit;
 
 public class WorldTests
 {
-    static T On<T>(T c) where T : Component
-    {
-        c.gameObject.SetActive(true);
-        return c;
-    }
-
     [Fact]
     public void PlayersCarCollectsCoin()
     {
@@ -31,14 +25,14 @@ public class WorldTests
     public void CoinIgnoresOtherCarsAndWorksWithoutFreeDriveUI()
     {
         Host.NewScene();
-        var audio = On(FreeDriveScene.Audio());
-        var coin = On(FreeDriveScene.Coin(new Vector3(0, 0, 20)));
-        On(FreeDriveScene.Car("Other", Vector3.zero)).gasInput = 1;
+        var audio = DrivingTests.On(FreeDriveScene.Audio());
+        var coin = DrivingTests.On(FreeDriveScene.Coin(new Vector3(0, 0, 20)));
+        DrivingTests.On(FreeDriveScene.Car("Other", Vector3.zero)).gasInput = 1;
         Host.Run(4);
         Assert.NotNull(coin);
         Assert.Empty(audio.GetComponent<AudioSource>().played);
 
-        On(FreeDriveScene.Player(new Vector3(-20, 0, 20))).transform.rotation = Quaternion.Euler(0, 90, 0);
+        DrivingTests.On(FreeDriveScene.Player(new Vector3(-20, 0, 20))).transform.rotation = Quaternion.Euler(0, 90, 0);
         Host.Run(4);
         Assert.True(coin == null);
         Assert.Single(audio.GetComponent<AudioSource>().played);
@@ -101,8 +95,8 @@ public class WorldTests
         spawner.rigid = spawner.GetComponent<Rigidbody>();
         spawner.rigid.velocity = new Vector3(0, 0, 5);
         spawner.delay = 1;
-        On(manager);
-        On(spawner);
+        DrivingTests.On(manager);
+        DrivingTests.On(spawner);
         Host.Run(0.9f);
         Assert.Equal(0, system.particleCount);
         Host.Run(2);
@@ -125,7 +119,7 @@ public class WorldTests
         var exhaust = FreeDriveScene.Make("Exhaust", Vector3.zero, typeof(ExtraExhaustLight)).GetComponent<ExtraExhaustLight>();
         exhaust.l = FreeDriveScene.Make("Source", Vector3.zero, typeof(Light)).GetComponent<Light>();
         exhaust.light = FreeDriveScene.Make("Target", Vector3.zero, typeof(Light)).GetComponent<Light>();
-        On(exhaust);
+        DrivingTests.On(exhaust);
         exhaust.l.color = new Color(1, 0, 0);
         exhaust.l.intensity = 3;
         Host.Frame();
@@ -140,7 +134,7 @@ public class WorldTests
         var other = FreeDriveScene.Make("Exhaust2", Vector3.zero, typeof(ExtraExhaustLight)).GetComponent<ExtraExhaustLight>();
         other.l = FreeDriveScene.Make("Source2", Vector3.zero, typeof(Light)).GetComponent<Light>();
         other.light = exhaust.light;
-        On(other);
+        DrivingTests.On(other);
         Host.Frame();
         Assert.NotNull(other.GetComponent<ExtraExhaustLight>());
         Object.Destroy(exhaust.light);
