@@ -19,10 +19,15 @@ namespace UnityEngine
             get
             {
                 for (var t = transform; t != null; t = t.parent)
-                    if (t.GetComponent<Rigidbody>() != null) return t.GetComponent<Rigidbody>();
+                {
+                    var body = t.GetComponent<Rigidbody>();
+                    if (body != null) return body;
+                }
                 return null;
             }
         }
+        // The object that gets this collider's messages: its rigidbody's, else its own.
+        internal GameObject bodyObject => attachedRigidbody != null ? attachedRigidbody.gameObject : gameObject;
         internal virtual Vector3 min => transform.position;
         internal virtual Vector3 max => transform.position;
     }
@@ -38,7 +43,7 @@ namespace UnityEngine
     {
         public Collider collider;
         public Vector3 relativeVelocity;
-        public GameObject gameObject => collider.attachedRigidbody != null ? collider.attachedRigidbody.gameObject : collider.gameObject;
+        public GameObject gameObject => collider.bodyObject;
     }
 
     public struct RaycastHit
