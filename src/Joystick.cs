@@ -25,13 +25,13 @@ public class Joystick : MonoBehaviour
     {
         // Size the area from its width fraction and force the height to match in pixels, making it
         // square. For example, anchors 0.05–0.3 on a 1920-wide screen give 480 px, so anchorMax.y
-        // becomes 480/1080 ≈ 0.444.
+        // becomes anchorMin.y + 480/1080 ≈ anchorMin.y + 0.444.
         areaRect.x = area.anchorMin.x * Screen.width;
         areaRect.y = area.anchorMin.y * Screen.height;
         areaSize = (area.anchorMax.x - area.anchorMin.x) * Screen.width;
 
         Vector2 tempAnchorMax = area.anchorMax;
-        tempAnchorMax.y = areaSize / Screen.height;
+        tempAnchorMax.y = area.anchorMin.y + areaSize / Screen.height;
         area.anchorMax = tempAnchorMax;
 
         area.anchoredPosition = Vector2.zero;

@@ -42,6 +42,11 @@ public class ParticleSpawner : MonoBehaviour
 
     void OnDisable()
     {
+        if (psS == null)
+        {
+            return;
+        }
+
         // Zeroing the lifetime hides the particle; the saved value is restored on enable.
         disableTimeLeft = psS.remainingLifetime;
         psS.remainingLifetime = 0;
@@ -49,6 +54,11 @@ public class ParticleSpawner : MonoBehaviour
 
     void OnEnable()
     {
+        if (psS == null)
+        {
+            return;
+        }
+
         psS.remainingLifetime = disableTimeLeft;
     }
 }

@@ -86,7 +86,7 @@ public class PathWalkerCarDynamicPolice : MonoBehaviour {
         if (NavMesh.SamplePosition(v, out hit, 100, NavMesh.AllAreas))    
         {
             NavMeshPath path = new NavMeshPath();
-            NavMesh.CalculatePath(transform.position, target.position, NavMesh.AllAreas
+            NavMesh.CalculatePath(transform.position, hit.position, NavMesh.AllAreas
                 , path);
             return new List<Vector3>(path.corners);
 

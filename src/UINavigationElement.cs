@@ -121,6 +121,7 @@ public class UINavigationElement : MonoBehaviour
 
     public virtual void Update()
     {
+        bool clicked = false;
         if (selected)
         {
             // Puts focus back each frame if a mouse click or another script moved it elsewhere.
@@ -182,6 +183,7 @@ public class UINavigationElement : MonoBehaviour
             if (btn.interactable && Input.GetButtonDown("Submit"))
             {
                 btn.onClick.Invoke();
+                clicked = true;
                 if (selectOnClick != null)
                 {
                     if (selectedImage != null)
@@ -194,9 +196,9 @@ public class UINavigationElement : MonoBehaviour
             }
         }
 
-        // Works whether or not this element is selected. It is ignored while any blockedBy object
-        // is active; blockedBy must not be null.
-        if (btn.interactable && BtnTrigger())
+        // Works whether or not this element is selected, unless Submit already clicked it above. It
+        // is ignored while any blockedBy object is active; blockedBy must not be null.
+        if (btn.interactable && !clicked && BtnTrigger())
         {
             for (int i = 0; i < blockedBy.Length; ++i)
             {

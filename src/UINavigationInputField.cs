@@ -26,7 +26,8 @@ public class UINavigationInputField : UINavigationElement
     {
         if (selected)
         {
-            if (Time.realtimeSinceStartup >= lastNav + COOLDOWNNAV)
+            // While the text is edited, the axes' keys type and do not move focus.
+            if (!field.isFocused && Time.realtimeSinceStartup >= lastNav + COOLDOWNNAV)
             {
                 if ((Input.GetAxis("Vertical") > 0 || Input.GetAxis("Vertical2") > 0) && up != null)
                 {

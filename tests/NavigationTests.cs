@@ -83,6 +83,9 @@ public class NavigationTests
         shortcut.blockedBy = new[] { b.gameObject };
         Press("Cancel");
         Assert.Equal(2, clicks);
+        a.btnTrigger = UINavigationElement.ButtonTrigger.A;
+        Press("Submit");
+        Assert.Equal(3, clicks);
 
         b.GetComponent<Button>().interactable = false;
         b.Select(UINavigationElement.Direction.None);
@@ -120,11 +123,15 @@ public class NavigationTests
         NewMenuScene();
         var field = Nav<UINavigationInputField>(typeof(InputField));
         field.up = Counted();
+        field.up.down = field;
         field.Select(UINavigationElement.Direction.None);
+        Push("Vertical", 1);
+        Assert.True(field.up.selected && !field.selected);
+        Push("Vertical", -1);
         Press("Submit");
         Assert.True(field.GetComponent<InputField>().isFocused);
         Push("Vertical", 1);
-        Assert.True(field.up.selected && !field.selected);
+        Assert.True(field.selected && !field.up.selected);
     }
 
     static T OptionPrefab<T>() where T : UICustomizationDecalElement

@@ -95,9 +95,16 @@ public class WorldTests
         spawner.rigid = spawner.GetComponent<Rigidbody>();
         spawner.rigid.velocity = new Vector3(0, 0, 5);
         spawner.delay = 1;
+        string error = null;
+        Application.LogCallback log = (message, stack, type) => error ??= message;
+        Application.logMessageReceived += log;
         DrivingTests.On(manager);
         DrivingTests.On(spawner);
+        spawner.enabled = false;
+        spawner.enabled = true;
         Host.Run(0.9f);
+        Application.logMessageReceived -= log;
+        Assert.Null(error);
         Assert.Equal(0, system.particleCount);
         Host.Run(2);
         var shown = new ParticleSystem.Particle[1];
