@@ -101,7 +101,7 @@ public class PathWalkerCarDynamicPolice : MonoBehaviour {
     /// Switches from parked to driving: DrivingAI follows a new Target transform that is replanned
     /// every 0.2 s after 2 s.
     /// </summary>
-    void Bla()
+    void StartChase()
     {
         Destroy(GetComponent<PathWalkerCar>());
         car.enabled = true;
@@ -125,7 +125,7 @@ public class PathWalkerCarDynamicPolice : MonoBehaviour {
         {
             target = c.gameObject.transform.root;
             targetRigidbody = target.GetComponent<Rigidbody>();
-            Bla();
+            StartChase();
             health = 100;
         }
         else if (car != null)
