@@ -48,10 +48,10 @@ public class UINavigationTrackSelection : UINavigationElement
         currentTrack = Mathf.Clamp(i, 0, btnsTrack.Length - 1);
         btnsTrack[currentTrack].button.Select();
         btnsTrack[currentTrack].borderHighlighted.SetActive(true);
-        scrollRect.verticalNormalizedPosition = Mathf.Clamp(1f - ((float)currentTrack + 1.0f) / (float)btnsTrack.Length, 0f, 1f);
+        scrollRect.verticalNormalizedPosition = Mathf.Clamp(1f - (currentTrack + 1.0f) / btnsTrack.Length, 0f, 1f);
         if (currentTrack < btnsTrack.Length * 0.5f)
         {
-            scrollRect.verticalNormalizedPosition = Mathf.Clamp(scrollRect.verticalNormalizedPosition + (1f - ((float)currentTrack + 1.0f) / (float)btnsTrack.Length) * 0.1f, 0f, 1f);
+            scrollRect.verticalNormalizedPosition = Mathf.Clamp(scrollRect.verticalNormalizedPosition + (1f - (currentTrack + 1.0f) / btnsTrack.Length) * 0.1f, 0f, 1f);
         }
         lastNav = Time.realtimeSinceStartup;
     }
