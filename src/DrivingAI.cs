@@ -79,11 +79,9 @@ public class DrivingAI : MonoBehaviour
 
     void NavigateAI()
     {
-        Vector3 verticalTargetPosition = transform.forward;
-
         requiredSpeed = car_controller.maxspeed;
 
-        aproachingAngle = Vector3.Angle(target.forward, verticalTargetPosition);
+        aproachingAngle = Vector3.Angle(target.forward, transform.forward);
         spinningAngle = GetComponent<Rigidbody>().angularVelocity.magnitude * cautionAmount;
 
         // 0 to 1 by the larger of heading gap and scaled spin. With cautionAngle 45, a 22.5° gap
