@@ -46,9 +46,9 @@ public class Joystick : MonoBehaviour
 
         for (int i = 0; i < Input.touches.Length; i++)
         {
-            var touchContains = Input.touches[i].position;
+            var touchPosition = Input.touches[i].position;
 
-            if (RectTransformUtility.RectangleContainsScreenPoint(area, touchContains))
+            if (RectTransformUtility.RectangleContainsScreenPoint(area, touchPosition))
             {
                 var touch = Input.touches[i];
                 if (touch.phase == TouchPhase.Began)
@@ -71,9 +71,9 @@ public class Joystick : MonoBehaviour
             }
             
             // The first touch strictly inside areaRect wins. Edges don't count.
-            if (Contains(touchContains, areaRect))
+            if (Contains(touchPosition, areaRect))
             {
-                inputPos = touchContains;
+                inputPos = touchPosition;
                 break;
             }
         }
