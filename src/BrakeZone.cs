@@ -1,23 +1,23 @@
 using UnityEngine;
 public class BrakeZone : MonoBehaviour {
     public float targetSpeed;
-    static OpponentControl tmp;
+    static OpponentControl opponent;
     [Range(0, 1)]
     public float brakeAmount = 0.5f;
 
     void OnTriggerEnter(Collider c) {
         // The root is looked up so a collider on any child of the car still finds its
         // OpponentControl; other objects are ignored.
-        tmp = c.transform.root.GetComponent<OpponentControl>();
-        if (tmp != null) {
-            tmp.BrakeZoneEnter(targetSpeed, brakeAmount);
+        opponent = c.transform.root.GetComponent<OpponentControl>();
+        if (opponent != null) {
+            opponent.BrakeZoneEnter(targetSpeed, brakeAmount);
         }
     }
 
     void OnTriggerExit(Collider c) {
-        tmp = c.transform.root.GetComponent<OpponentControl>();
-        if (tmp != null) {
-            tmp.BrakeZoneExit();
+        opponent = c.transform.root.GetComponent<OpponentControl>();
+        if (opponent != null) {
+            opponent.BrakeZoneExit();
         }
     }
 }

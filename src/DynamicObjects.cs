@@ -26,7 +26,7 @@ public class DynamicObjects : MonoBehaviour
 
     void Awake()
     {
-        Dictionary<Vector2, List<Transform>> tmp = new Dictionary<Vector2, List<Transform>>();
+        Dictionary<Vector2, List<Transform>> squareProps = new Dictionary<Vector2, List<Transform>>();
         dZones = new Dictionary<Vector2, int>();
 
         for (int i = 0; i < transform.childCount; i++)
@@ -39,15 +39,15 @@ public class DynamicObjects : MonoBehaviour
 
             Vector2 key = new Vector2(x, y);
 
-            if (!tmp.ContainsKey(key))
+            if (!squareProps.ContainsKey(key))
             {
-                tmp.Add(key, new List<Transform>());
+                squareProps.Add(key, new List<Transform>());
             }
 
-            tmp[key].Add(c);
+            squareProps[key].Add(c);
         }
         
-		foreach(var item in tmp){
+		foreach(var item in squareProps){
             // Each square gets a container at its centre, named by that position, holding all its
             // props.
             GameObject container = new GameObject(new Vector3(item.Key.x * squareSize, 0, item.Key.y * squareSize) + string.Empty);
